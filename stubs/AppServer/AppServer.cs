@@ -14,7 +14,7 @@ namespace AppServer
     {
         // Providers are the server's, shared by all sessions; the user and company are the session's.
         private static readonly Dictionary<string, List<object>> Rows = new Dictionary<string, List<object>>();
-        private static readonly Dictionary<string, object> Params = new Dictionary<string, object>();
+        private static readonly Dictionary<string, object> ExecutedParams = new Dictionary<string, object>();
         private string user;
         private string company;
 
@@ -88,8 +88,8 @@ namespace AppServer
         {
             Log("AS_GetParams", ProviderName, OwnerData);
             object kept;
-            lock (Params)
-                Params.TryGetValue(ProviderName, out kept);
+            lock (ExecutedParams)
+                ExecutedParams.TryGetValue(ProviderName, out kept);
             return kept;
         }
 
@@ -102,8 +102,8 @@ namespace AppServer
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
         {
             Log("AS_Execute", ProviderName, CommandText, Params, OwnerData);
-            lock (AppServer.Params)
-                AppServer.Params[ProviderName] = Params;
+            lock (ExecutedParams)
+                ExecutedParams[ProviderName] = Params;
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
@@ -111,12 +111,13 @@ namespace AppServer
             Log("ProgramLogin", pDataIN);
             pDataOUT = null;
             pStError = "";
-            if (string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            string name = Convert.ToString(pDataIN[0]);
+            if (name == "")
             {
                 pStError = "Usuario no valido";
                 return 1;
             }
-            user = Convert.ToString(pDataIN[0]);
+            user = name;
             pDataOUT = new object[] { user };
             return 0;
         }
