@@ -33,9 +33,8 @@ namespace KNmVacxdBD
 
         /// <summary>
         /// Rebuilds the channel from the last Set_Appserver arguments and replays the last
-        /// ProgramLogin input, so both must have run once before any reconnect. Only a return of 1
-        /// counts as a failed login; the 0 that ProgramLogin gives back on a communication failure
-        /// passes through silently.
+        /// ProgramLogin input, so both must have run once before any reconnect. A return of 1, which
+        /// ProgramLogin also gives back on a communication failure, counts as a failed login.
         /// </summary>
         private void InicializaServer()
         {
@@ -68,11 +67,11 @@ namespace KNmVacxdBD
                 oRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return oRes ?? DBNull.Value;
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
+                // The server may already have applied the delta, so it is not sent again.
                 InicializaServer();
-                oRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return oRes ?? DBNull.Value;
+                throw new COMException(te.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -278,7 +277,11 @@ namespace KNmVacxdBD
 		{
             g_valueA = valueA;
             g_valueB = valueB;
-            // The new channel replaces com without closing the previous one.
+            // The previous channel, if any, is aborted before the new one replaces it.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             ServiceWrapper<IKNmVacxdWCF> s = new ServiceWrapper<IKNmVacxdWCF>(valueA, valueB);
             com = s.Channel;
 		}
@@ -304,13 +307,13 @@ namespace KNmVacxdBD
             {
                 p_data_out = 0;
                 p_txtError = cex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException te)
             {
                 p_data_out = 0;
                 p_txtError = te.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -504,15 +507,11 @@ namespace KNmVacxdBD
                 pDataOUT = datosalida;
                 return retorno;
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
+                // The server may already have run the statement, so it is not sent again.
                 InicializaServer();
-                object[] dator = (object[])pDataIN;
-                object[] datosalida;
-                int retorno = com.EjecutarSQL(dator, out datosalida, out pStError);
-                pDataOUT = datosalida;
-                return retorno;
-
+                throw new COMException(te.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

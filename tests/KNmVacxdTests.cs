@@ -174,7 +174,7 @@ namespace KNmVacxdBD.Tests
         }
 
         [Fact]
-        public void LostConnection_ReconnectsReplaysLoginAndRetries()
+        public void LostConnection_ReconnectsReplaysLogin_RetriesReadsButNotUpdatesOrSql()
         {
             KNmVacxd server = Connect("ana");
             int errors;
@@ -184,9 +184,14 @@ namespace KNmVacxdBD.Tests
             object parameters = DBNull.Value;
             int recs;
             Assert.Equal("Bogota", server.AS_GetRecords("Sedes", -1, out recs, 0, "", ref parameters, ref owner));
+            // Under Mono the first call on a lost channel times out, as a call whose answer comes
+            // too late does; the server may have run that one, so it is not sent again.
+            RestartServer();
+            Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Sedes", "Cali", 0, out errors, ref owner));
             RestartServer();
             object data;
             string error;
+            Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "select 1" }, out data, out error));
             Assert.Equal(0, server.EjecutarSQL(new object[] { "select 1" }, out data, out error));
             Assert.Equal(new object[] { "select 1", "ana", null }, data);
         }
@@ -203,14 +208,14 @@ namespace KNmVacxdBD.Tests
         }
 
         [Fact]
-        public void ServerGone_LoginReturnsZero_OtherCallsFail_DisposeDoesNotThrow()
+        public void ServerGone_LoginReturnsOne_OtherCallsFail_DisposeDoesNotThrow()
         {
             KNmVacxd login = Connect("ana");
             KNmVacxd generic = Connect("ana");
             host.Close();
             object data;
             string error;
-            Assert.Equal(0, login.ProgramLogin(new object[] { "ana", "clave" }, out data, out error));
+            Assert.Equal(1, login.ProgramLogin(new object[] { "ana", "clave" }, out data, out error));
             Assert.False(string.IsNullOrEmpty(error));
             COMException e = Assert.Throws<COMException>(() => generic.Generic(new object[] { "a" }, out data));
             Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
