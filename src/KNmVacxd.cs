@@ -47,13 +47,11 @@ namespace KNmVacxdBD
         #region IAppServer Members
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object oRes;
             try
             {
-                oRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull so the COM caller receives a null variant rather
                 // than an empty one.
-                return oRes ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (FaultException ex)
             {
@@ -64,8 +62,7 @@ namespace KNmVacxdBD
                 // The call is retried once only. A failure inside this retry is not caught by the
                 // sibling clauses and leaves the method unwrapped.
                 InicializaServer();
-                oRes = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return oRes ?? DBNull.Value;
+                return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (TimeoutException te)
             {
@@ -87,12 +84,12 @@ namespace KNmVacxdBD
             }
             // A DBNull Params reaches the service as the one-element array {""}. Any other
             // non-array value is wrapped the same way, e.g. 5 becomes {5}.
-            if ((Params is DBNull))
+            if (Params is DBNull)
             {
                 Params = "";
             }
             object[] @params;
-            if ((Params is object[] && !((Params is DBNull))))
+            if (Params is object[])
             {
                 @params = (object[])Params;
             }
@@ -140,7 +137,7 @@ namespace KNmVacxdBD
             object[] dData;
             // Any value other than DBNull must already be an object[]; any other type fails the
             // cast and is reported by the generic clause.
-            if ((!(Data is DBNull)))
+            if (!(Data is DBNull))
             {
                 dData = (object[])Data;
             }
@@ -282,8 +279,7 @@ namespace KNmVacxdBD
             {
                 ((IClientChannel)com).Abort();
             }
-            ServiceWrapper<IKNmVacxdWCF> s = new ServiceWrapper<IKNmVacxdWCF>(valueA, valueB);
-            com = s.Channel;
+            com = new ServiceWrapper<IKNmVacxdWCF>(valueA, valueB).Channel;
 		}
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
@@ -293,9 +289,8 @@ namespace KNmVacxdBD
                 // Kept before the cast so InicializaServer can replay the same login after a
                 // reconnect.
                 g_data_in = p_data_in;
-                object[] dator = (object[])p_data_in;
-                object[] datosalida = null;
-                int retorno = com.ProgramLogin(dator, out datosalida, out p_txtError);
+                object[] datosalida;
+                int retorno = com.ProgramLogin((object[])p_data_in, out datosalida, out p_txtError);
                 p_data_out = datosalida;
                 return retorno;
             }
@@ -405,10 +400,8 @@ namespace KNmVacxdBD
 
             try
             {
-                object[] dArrProgamaIN;
-                dArrProgamaIN = (object[])pArrPrograma;
                 object[] datosalida;
-                com.BuscarPathProgramaArreglo(dArrProgamaIN, pStParams, pStTipUsua, pStCodUsua, out datosalida);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out datosalida);
                 pDataOUT = datosalida;
             }
             catch (FaultException ex)
@@ -434,9 +427,7 @@ namespace KNmVacxdBD
 
             try
             {
-                object[] dator = (object[])pDataIN;
-                int res = com.GenerarRMT(dator);
-                return res;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -461,8 +452,7 @@ namespace KNmVacxdBD
 
             try
             {
-                object[] dator = (object[])pDataIN;
-                com.AsignaEmpresa(dator);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -488,9 +478,8 @@ namespace KNmVacxdBD
         {
             try
             {
-                object[] dator = (object[])pDataIN;
                 object[] datosalida;
-                int retorno = com.EjecutarSQL(dator, out datosalida, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out datosalida, out pStError);
                 pDataOUT = datosalida;
                 return retorno;
             }
@@ -501,9 +490,8 @@ namespace KNmVacxdBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] dator = (object[])pDataIN;
                 object[] datosalida;
-                int retorno = com.EjecutarSQL(dator, out datosalida, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out datosalida, out pStError);
                 pDataOUT = datosalida;
                 return retorno;
             }
