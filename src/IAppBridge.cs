@@ -13,7 +13,8 @@ namespace KNmVacxdBD
     {
         /// <summary>
         /// Must be called before any other member, because every call goes through the channel
-        /// created here.
+        /// created here. valueA is the application server's host and valueB its port; the names
+        /// are part of the COM contract.
         /// </summary>
         void Set_Appserver(string valueA, string valueB);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);

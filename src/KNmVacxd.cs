@@ -23,8 +23,8 @@ namespace KNmVacxdBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         
         public KNmVacxd()
         {
@@ -38,7 +38,7 @@ namespace KNmVacxdBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -272,8 +272,8 @@ namespace KNmVacxdBD
         // IAppBridge Members
 		public void Set_Appserver(string valueA, string valueB)
 		{
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = valueA;
+            g_port = valueB;
             // The previous channel, if any, is aborted before the new one replaces it.
             if (com != null)
             {
